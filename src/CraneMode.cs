@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds a reference to the player car; OnEnable does nothing.
+/// </summary>
+public class CraneMode : MonoBehaviour {
+
+	public GameObject playerCarGO;
+	void OnEnable()
+	{
+
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Finishes the mission in Tutorial mode or the task in Free mode. In any other mode, entering does
+/// nothing.
+/// </summary>
+public class FinishMission : MonoBehaviour
+{
+    private void OnTriggerEnter(Collider other)
+    {
+        if(other.tag == "Player")
+        {
+            if(PlayerData.GameRegime == GameRegime.Tutorial)
+            {
+                GameManager.instance.taskController.CompleteMission();
+            }
+            else if(PlayerData.GameRegime == GameRegime.Free)
+            {
+                GameManager.instance.freeRideTaskController.CompleteTask();
+            }
+        }
+    }
+}

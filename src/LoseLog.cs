@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no logic; any use rests on the component being attached.
+/// </summary>
+public class LoseLog : MonoBehaviour
+{
+
+}

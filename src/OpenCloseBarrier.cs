@@ -1,0 +1,42 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Restarts the open or close coroutine on player enter or exit. Both coroutines wait one frame and
+/// change nothing.
+/// </summary>
+public class OpenCloseBarrier : MonoBehaviour
+{
+
+	private void OnTriggerEnter(Collider other)
+	{
+		if (other.tag == "Player")
+		{
+			StopCoroutine(CloseBarrier());
+			StartCoroutine(OpenBarrier());
+		}
+	}
+
+	
+	private IEnumerator OpenBarrier()
+	{
+		yield return null;
+
+	}
+
+	private void OnTriggerExit(Collider other)
+	{
+		if (other.tag == "Player")
+		{
+			StopCoroutine(OpenBarrier());
+			StartCoroutine(CloseBarrier());
+		}
+	}
+
+	private IEnumerator CloseBarrier()
+	{
+		yield return null;
+	}
+
+}
