@@ -16,15 +16,13 @@ public class Checkpoint : MonoBehaviour
 		if (other.tag == "Player" && !reached)
 		{
 			reached = true;
-			// The target is handed over before the null check, so the task controller also gets
-			// null at the last checkpoint.
-			GameManager.instance.taskController.SetNewTarget(newTarget);
 
 			if (newTarget == null)
 			{
 				 GameManager.instance.taskController.arrow.gameObject.SetActive(false);
 				return;
 			}
+			GameManager.instance.taskController.SetNewTarget(newTarget);
 			newTarget.gameObject.SetActive(true);
 			gameObject.SetActive(false);		
 		}

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Finishes the mission in Tutorial mode or the task in Free mode. In any other mode, entering does
+/// Finishes the mission in Missions mode or the task in Free mode. In any other mode, entering does
 /// nothing.
 /// </summary>
 public class FinishMission : MonoBehaviour
@@ -10,7 +10,7 @@ public class FinishMission : MonoBehaviour
     {
         if(other.tag == "Player")
         {
-            if(PlayerData.GameRegime == GameRegime.Tutorial)
+            if(PlayerData.GameRegime == GameRegime.Missions)
             {
                 GameManager.instance.taskController.CompleteMission();
             }

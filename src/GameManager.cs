@@ -253,8 +253,17 @@ public class GameManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Shows the drive GUI of the player's car by the crane it carries.
+    /// </summary>
     public void SetActiveIndividualGUI()
     {
+        if (playerCar.GetComponent<TimberTruckManipulator>() != null)
+            timberTruckCarGUI.SetActive(true);
+        else if (playerCar.GetComponent<Manipulator>() != null)
+            towCarGUI.SetActive(true);
+        else if (playerCar.GetComponent<LoggingTruckManipulator>() != null)
+            loggingTruckCarGUI.SetActive(true);
     }
 
 

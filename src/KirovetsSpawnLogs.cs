@@ -33,6 +33,8 @@ public class KirovetsSpawnLogs : MonoBehaviour
 			return;
 		
 		CashInitialValues();
+		GameManager.instance.freeRideTaskController.TaskStarted += FreeRideTaskController_TurnOnLogs;
+		GameManager.instance.freeRideTaskController.TaskCompleted += FreeRideTaskController_TurnOffLogs;
 	}
 
 	void CashInitialValues()
@@ -46,13 +48,12 @@ public class KirovetsSpawnLogs : MonoBehaviour
 		initilaLogsPos2 = new Vector3[loggingTruckLogs2.Length];
 		initialLogsRot2 = new Quaternion[loggingTruckLogs2.Length];
 
-		// Length-1 leaves the last log out, so its transform is never saved or restored.
-		for(int i = 0; i < loggingTruckLogs.Length-1;i++)
+		for(int i = 0; i < loggingTruckLogs.Length;i++)
 		{
 			initilaLogsPos[i] = loggingTruckLogs[i].localPosition;
 			initialLogsRot[i] = loggingTruckLogs[i].localRotation;
 		}
-		for(int i = 0; i < loggingTruckLogs2.Length-1;i++)
+		for(int i = 0; i < loggingTruckLogs2.Length;i++)
 		{
 			initilaLogsPos2[i] = loggingTruckLogs2[i].localPosition;
 			initialLogsRot2[i] = loggingTruckLogs2[i].localRotation;
@@ -91,13 +92,13 @@ public class KirovetsSpawnLogs : MonoBehaviour
 		trailer2.localPosition = initialTrailerPosition2;
 		trailer2.localRotation = initialTrailerRotation2;
 		
-		for(int i = 0; i < loggingTruckLogs.Length-1;i++)
+		for(int i = 0; i < loggingTruckLogs.Length;i++)
 		{
 			loggingTruckLogs[i].localPosition = initilaLogsPos[i];
 			loggingTruckLogs[i].localRotation = initialLogsRot[i];
 		}
 		
-		for(int i = 0; i < loggingTruckLogs2.Length-1;i++)
+		for(int i = 0; i < loggingTruckLogs2.Length;i++)
 		{
 			loggingTruckLogs2[i].localPosition = initilaLogsPos2[i];
 			loggingTruckLogs2[i].localRotation = initialLogsRot2[i];

@@ -10,9 +10,9 @@ public class Manipulator : MonoBehaviour
 	public float handSensitivity;
 
 	[Header("UI Units")]
-	public ManipulatorScrollbar craneScollbar;
-	public ManipulatorScrollbar handScrollbar;
-	public ManipulatorScrollbar ropeScrollbar;
+	public LoggingTruckManipulatorScrollbar craneScollbar;
+	public LoggingTruckManipulatorScrollbar handScrollbar;
+	public LoggingTruckManipulatorScrollbar ropeScrollbar;
 
 	[Header("Transforms")]
 	public Transform craneUnit;
@@ -211,7 +211,7 @@ public class Manipulator : MonoBehaviour
 	/// Value below 0.5 extends the hand along local z, above it retracts. Movement stops past 1
 	/// outward or -0.46 inward.
 	/// </summary>
-	private void MoveAlongAxis(float minValue, float maxValue, Transform handUnit, ManipulatorScrollbar handScrollbar)
+	private void MoveAlongAxis(float minValue, float maxValue, Transform handUnit, LoggingTruckManipulatorScrollbar handScrollbar)
 	{
 
 		float val = 0;
@@ -263,7 +263,7 @@ public class Manipulator : MonoBehaviour
 
 	}
 
-	private void RotateTransform(float minRot, float maxRot, Transform unit, ManipulatorScrollbar scrollbar, bool invert = false)
+	private void RotateTransform(float minRot, float maxRot, Transform unit, LoggingTruckManipulatorScrollbar scrollbar, bool invert = false)
 	{
 		float rotY = 0;
 

@@ -222,7 +222,6 @@ public class PlayerData : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             Debug.Log("<b>File saved at: </b>" + Application.persistentDataPath + savePath);
-            // currentCar is always written as 0, whatever the static field holds.
             var data = new GameData()
             {
                 playerLevel = playerLevel,
@@ -234,7 +233,7 @@ public class PlayerData : MonoBehaviour
                 tutorialCompletedTow = tutorialCompletedTow,
                 menuSteeringChoose = menuSteeringChoose,
                 cars = playerCars,
-                currentCar = 0
+                currentCar = currentCar
             };
             bf.Serialize(fileStream, data);
         }

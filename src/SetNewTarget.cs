@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds a target and a TowController reference, but Start does nothing with them.
+/// When the player's tow truck couples a car, hands newTarget to the running regime as its new goal.
 /// </summary>
 public class SetNewTarget : MonoBehaviour
 {
@@ -10,5 +10,16 @@ public class SetNewTarget : MonoBehaviour
 
     void Start()
     {
+        tow = GameManager.instance.playerTransform.GetComponent<TowController>();
+        if (tow != null)
+        {
+            tow.CarCoupled += (name) =>
+            {
+                if (PlayerData.GameRegime == GameRegime.Free)
+                    GameManager.instance.freeRideTaskController.SetNewTarget(newTarget);
+                else
+                    GameManager.instance.taskController.SetNewTarget(newTarget);
+            };
+        }
     }
 }

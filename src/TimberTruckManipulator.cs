@@ -11,10 +11,10 @@ public class TimberTruckManipulator : MonoBehaviour
     public float sensitivity;
     public AudioSource hydSound;
 
-    [Header("UI Units")] public ManipulatorScrollbar unit1Scroll;
-    public ManipulatorScrollbar unit2Scroll;
-    public ManipulatorScrollbar unit3Scroll;
-    public ManipulatorScrollbar unit4Scroll;
+    [Header("UI Units")] public LoggingTruckManipulatorScrollbar unit1Scroll;
+    public LoggingTruckManipulatorScrollbar unit2Scroll;
+    public LoggingTruckManipulatorScrollbar unit3Scroll;
+    public LoggingTruckManipulatorScrollbar unit4Scroll;
 
     [Header("Transforms")] 
     public Transform rotTransform;
@@ -289,7 +289,7 @@ public class TimberTruckManipulator : MonoBehaviour
     /// Eases a joint's local X toward minRot or maxRot according to slider side; a value of exactly
     /// 0.5 leaves the joint still.
     /// </summary>
-    void RotateTransform(float minRot, float maxRot, Transform unit, ManipulatorScrollbar scrollbar, bool invert = false)
+    void RotateTransform(float minRot, float maxRot, Transform unit, LoggingTruckManipulatorScrollbar scrollbar, bool invert = false)
     {
         var targetRot = 0f;
         var scrollValue = scrollbar.value;

@@ -23,6 +23,7 @@ public class Timer : MonoBehaviour
         timerText.gameObject.SetActive(false);
         timerObj.SetActive(false);
         timerActive = false;
+        TimeRunOut += OnTimeRunOut;
     }
 
     public void StartTimer(int timeRunOut)
@@ -30,8 +31,6 @@ public class Timer : MonoBehaviour
         timerText.gameObject.SetActive(true);
         timerObj.SetActive(true);
         timerActive = true;
-        // Subscribes on every call, so starting the timer twice adds a second handler.
-        TimeRunOut += OnTimeRunOut;
         StartCountDown(timeRunOut);
     }
 

@@ -1,0 +1,9 @@
+/// <summary>
+/// Where a car to evacuate stands with the tow truck; it starts uncoupled.
+/// </summary>
+public enum EvacuationState
+{
+    NotCoupled,
+    Coupled,
+    Decoupled
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Headlight modes, in the order HeadLights cycles them.
+/// </summary>
+public enum LightStates
+{
+    OFF,
+    NEAR,
+    FAR
+}

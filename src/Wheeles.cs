@@ -1,0 +1,6 @@
+/// <summary>
+/// Wheel set referred to by WheelesSettings; nothing reads it.
+/// </summary>
+public class Wheeles
+{
+}
