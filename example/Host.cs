@@ -39,7 +39,7 @@ public static class Host
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
-        string scene = Engine.sceneName;
+        int loads = Engine.sceneLoads;
         var target = words.Length > 1 && words[0] != "stick" && words[0] != "wait" ? Find(words[1]) : null;
         if (words.Length > 1 && target == null && words[0] != "stick" && words[0] != "wait")
         {
@@ -110,7 +110,7 @@ public static class Host
             Debug.LogError(e);
         }
         if (words[0] != "wait") Engine.Frame(1f / 60);
-        if (Engine.sceneName == scene) return;
+        if (Engine.sceneLoads == loads) return;
         Engine.Frame(1f / 60);
         Out.WriteLine("scene " + Engine.sceneName);
     }

@@ -23,6 +23,8 @@ namespace UnityEngine
         /// <summary>Builds the named scene's objects; the host sets it.</summary>
         public static Action<string> sceneBuilder;
         public static string sceneName { get; private set; }
+        /// <summary>How many scenes have loaded, so the host sees a scene load again.</summary>
+        public static int sceneLoads { get; private set; }
         /// <summary>Names of the clips that AudioSources started, for the host to read and clear.</summary>
         public static readonly List<string> soundsStarted = new List<string>();
         public static IReadOnlyList<GameObject> Objects => objects;
@@ -255,6 +257,7 @@ namespace UnityEngine
             pendingScene = null;
             foreach (var go in objects.Where(o => o.transform.parent == null && !o.kept).ToList()) Destroy(go);
             sceneName = name;
+            sceneLoads++;
             int first = objects.Count;
             building = true;
             try { sceneBuilder(name); }
