@@ -152,7 +152,7 @@ static class GameScene
         crane.handScrollbar = Slider("TowHand", game.towGUI.transform);
         crane.ropeScrollbar = Slider("TowRope", game.towGUI.transform);
         crane.craneUnit = Obj("TowCrane", towTruck.transform, 0, 2, -2).transform;
-        crane.handUnit = Obj("TowCraneHand", crane.craneUnit, 0, 0, 1).transform;
+        crane.handUnit = Obj("TowCraneHand", crane.craneUnit).transform;
         crane.ropeUnit = Obj("TowRopeUnit", crane.handUnit, 0, 0, 1).transform;
         crane.leftRope = Obj("LeftRope", crane.ropeUnit, -0.3f).transform;
         crane.rightRope = Obj("RightRope", crane.ropeUnit, 0.3f).transform;

@@ -48,13 +48,18 @@ public static class Host
         }
         try
         {
+            var button = target?.GetComponent<Button>();
+            if (new[] { "click", "press", "release", "slide" }.Contains(words[0]) && (!target.activeInHierarchy || button != null && !button.interactable))
+            {
+                Out.WriteLine(words[1] + " is hidden or not interactable");
+                return;
+            }
             switch (words[0])
             {
                 case "click":
-                    var button = target.GetComponent<Button>();
-                    if (button == null || !target.activeInHierarchy || !button.interactable)
+                    if (button == null)
                     {
-                        Out.WriteLine(words[1] + " is hidden or not interactable");
+                        Out.WriteLine(words[1] + " is not a button");
                         return;
                     }
                     Out.WriteLine("clicked " + words[1]);
