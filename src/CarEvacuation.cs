@@ -6,7 +6,7 @@ using UnityEngine;
 public class CarEvacuation : MonoBehaviour
 {
     public Transform hookPos;
-    [SerializeField] public bool block;
+    public bool block;
 
     public EvacuationState State { get; private set; }
 
