@@ -176,7 +176,7 @@ namespace UnityEngine
             bool more;
             try { more = co.routine.MoveNext(); }
             catch (Exception e) { Debug.LogError(e); more = false; }
-            if (!more) { co.done = true; coroutines.Remove(co); return; }
+            if (!more) { coroutines.Remove(co); return; }
             co.waiting = co.routine.Current;
             co.frame = frame;
             if (co.waiting is WaitForSeconds w) co.until = Time.time + w.seconds;
@@ -235,8 +235,7 @@ namespace UnityEngine
             }
             RunStarts();
             ForEach("Update", mb => mb.enabled && mb.started);
-            Resume(c => c.waiting == null && c.frame < frame || c.waiting is WaitForSeconds && Time.time + 1e-4 >= c.until
-                || c.waiting is Coroutine k && k.done);
+            Resume(c => c.waiting == null && c.frame < frame || c.waiting is WaitForSeconds && Time.time + 1e-4 >= c.until);
             foreach (var call in invokes.Where(i => Time.time + 1e-4 >= i.at).ToList())
             {
                 invokes.Remove(call);

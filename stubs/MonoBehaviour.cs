@@ -31,7 +31,6 @@ namespace UnityEngine
         internal object waiting;
         internal float until;
         internal int frame;
-        internal bool done;
     }
 
     public class YieldInstruction { }

@@ -55,10 +55,7 @@ namespace UnityEngine
         public SoftJointLimit lowAngularXLimit, highAngularXLimit, angularZLimit;
     }
 
-    public struct ContactPoint
-    {
-        public Vector3 point;
-    }
+    public struct ContactPoint { }
 
     public class Collision
     {
@@ -70,7 +67,7 @@ namespace UnityEngine
         {
             collider = other;
             this.relativeVelocity = relativeVelocity;
-            contacts = new[] { new ContactPoint { point = other.transform.position } };
+            contacts = new[] { new ContactPoint() };
         }
     }
 }

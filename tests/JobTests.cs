@@ -301,7 +301,9 @@ public class JobTests
         Assert.True(Play.Active("Route") && !Play.Active("RoadBlock"));
         Play.Do("enter Mud");
         Assert.True(GameManager.instance.inDirt);
-        Play.Do("exit Mud");
+        Play.Do("exit Mud", "enter Snow");
+        Assert.True(GameManager.instance.inDirt);
+        Play.Do("exit Snow");
         Assert.False(GameManager.instance.inDirt);
         Play.Do("enter Target");
         Assert.False(Play.Get<MeshRenderer>("Target").enabled);
