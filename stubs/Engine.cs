@@ -188,29 +188,30 @@ namespace UnityEngine
                 if (coroutines.Contains(co)) Step(co);
         }
 
-        static void ForEach(string message, Func<MonoBehaviour, bool> when)
+        /// <summary>Update or FixedUpdate to every started, enabled behaviour on an active object.</summary>
+        static void ForEach(string message)
         {
             foreach (var go in objects.ToList())
                 foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
-                    if (FindMessage(mb.GetType(), message) != null && go.activeInHierarchy && !mb.destroyed && when(mb))
-                    {
-                        if (message == "Start") mb.started = true;
+                    if (FindMessage(mb.GetType(), message) != null && go.activeInHierarchy && !mb.destroyed && mb.enabled && mb.started)
                         Send(mb, message);
-                    }
         }
 
         /// <summary>Start once, before the component's first Update or FixedUpdate.</summary>
         static void RunStarts()
         {
-            int count;
-            do
+            bool any = true;
+            while (any)
             {
-                count = 0;
-                ForEach("Start", mb => mb.awoken && !mb.started && mb.enabled && ++count > 0);
-                foreach (var go in objects.Where(o => o.activeInHierarchy).ToList())
-                    foreach (var mb in go.components.OfType<MonoBehaviour>())
-                        if (mb.awoken && mb.enabled && FindMessage(mb.GetType(), "Start") == null) mb.started = true;
-            } while (count > 0);
+                any = false;
+                foreach (var go in objects.ToList())
+                    foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
+                        if (mb.awoken && !mb.started && mb.enabled && go.activeInHierarchy && !mb.destroyed)
+                        {
+                            mb.started = any = true;
+                            Send(mb, "Start");
+                        }
+            }
         }
 
         /// <summary>One frame of dt seconds: fixed steps on scaled time, Update, coroutines, invokes, then a pending scene load.</summary>
@@ -229,12 +230,12 @@ namespace UnityEngine
                 float scaled = Time.deltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
                 RunStarts();
-                ForEach("FixedUpdate", mb => mb.enabled && mb.started);
+                ForEach("FixedUpdate");
                 Resume(c => c.waiting is WaitForFixedUpdate);
                 Time.deltaTime = scaled;
             }
             RunStarts();
-            ForEach("Update", mb => mb.enabled && mb.started);
+            ForEach("Update");
             Resume(c => c.waiting == null && c.frame < frame || c.waiting is WaitForSeconds && Time.time + 1e-4 >= c.until);
             foreach (var call in invokes.Where(i => Time.time + 1e-4 >= i.at).ToList())
             {
