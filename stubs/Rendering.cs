@@ -16,8 +16,7 @@ namespace UnityEngine
         {
             get
             {
-                var s = transform.localScale;
-                for (var p = transform.parent; p != null; p = p.parent) s = Vector3.Scale(s, p.localScale);
+                var s = transform.lossyScale;
                 return new Bounds(transform.position, new Vector3(System.Math.Abs(s.x), System.Math.Abs(s.y), System.Math.Abs(s.z)));
             }
         }
