@@ -40,8 +40,9 @@ public static class Host
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
         int loads = Engine.sceneLoads;
-        var target = words.Length > 1 && words[0] != "stick" && words[0] != "wait" ? Find(words[1]) : null;
-        if (words.Length > 1 && target == null && words[0] != "stick" && words[0] != "wait")
+        bool named = words.Length > 1 && words[0] != "stick" && words[0] != "wait";
+        var target = named ? Find(words[1]) : null;
+        if (named && target == null)
         {
             Out.WriteLine("no " + words[1]);
             return;
