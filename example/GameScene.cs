@@ -60,6 +60,15 @@ static class GameScene
         return new[] { turntable, boom, arm, hand.transform, Obj(prefix + "JawTop", hand.transform).transform, Obj(prefix + "JawBottom", hand.transform).transform };
     }
 
+    /// <summary>A crane's sliders for boom, arm, rotator and jaws, and its two release buttons.</summary>
+    static (LoggingTruckManipulatorScrollbar, LoggingTruckManipulatorScrollbar, LoggingTruckManipulatorScrollbar, LoggingTruckManipulatorScrollbar) CraneGUI(string prefix, Transform gui, System.Action releaseAll, System.Action releaseUp)
+    {
+        var sliders = (Slider(prefix + "Boom", gui), Slider(prefix + "Arm", gui), Slider(prefix + "Rotator", gui), Slider(prefix + "Jaws", gui));
+        Button(prefix + "ReleaseAll", gui, releaseAll);
+        Button(prefix + "ReleaseUp", gui, releaseUp);
+        return sliders;
+    }
+
     static Task NewTask(CarType car, ItemType action, int quantity, int reward, Transform zone, float radius, string description, Transform start = null)
     {
         return new Task
@@ -177,13 +186,7 @@ static class GameScene
         var timber = timberTruck.Add<TimberTruckManipulator>();
         timber.sensitivity = 1;
         timber.hydSound = Sound(timberTruck, "hydraulic");
-        var timberGUI = game.timberTruckCraneGUI.transform;
-        timber.unit1Scroll = Slider("TimberBoom", timberGUI);
-        timber.unit2Scroll = Slider("TimberArm", timberGUI);
-        timber.unit3Scroll = Slider("TimberRotator", timberGUI);
-        timber.unit4Scroll = Slider("TimberJaws", timberGUI);
-        Button("TimberReleaseAll", timberGUI, timber.ReleaseAll);
-        Button("TimberReleaseUp", timberGUI, timber.ReleaseUp);
+        (timber.unit1Scroll, timber.unit2Scroll, timber.unit3Scroll, timber.unit4Scroll) = CraneGUI("Timber", game.timberTruckCraneGUI.transform, timber.ReleaseAll, timber.ReleaseUp);
         var parts = Crane("Timber", timberTruck.transform, "crane_hand");
         (timber.rotTransform, timber.unit1, timber.unit2, timber.unit3, timber.unit4_top, timber.unit4_bottom) = (parts[0], parts[1], parts[2], parts[3], parts[4], parts[5]);
         timberTruck.Add<TimberTruckModification>();
@@ -196,14 +199,8 @@ static class GameScene
         var logging = loggingTruck.Add<LoggingTruckManipulator>();
         logging.sensitivity = 1;
         logging.hydSound = Sound(loggingTruck, "logging_hydraulic");
-        var loggingGUI = game.loggingTruckGUI.transform;
-        logging.rotateJoystick = Obj("LoggingStick", loggingGUI).Add<Joystick>();
-        logging.unit1Scroll = Slider("LoggingBoom", loggingGUI);
-        logging.unit2Scroll = Slider("LoggingArm", loggingGUI);
-        logging.unit3Scroll = Slider("LoggingRotator", loggingGUI);
-        logging.unit4Scroll = Slider("LoggingJaws", loggingGUI);
-        Button("LoggingReleaseAll", loggingGUI, logging.ReleaseAll);
-        Button("LoggingReleaseUp", loggingGUI, logging.ReleaseUp);
+        logging.rotateJoystick = Obj("LoggingStick", game.loggingTruckGUI.transform).Add<Joystick>();
+        (logging.unit1Scroll, logging.unit2Scroll, logging.unit3Scroll, logging.unit4Scroll) = CraneGUI("Logging", game.loggingTruckGUI.transform, logging.ReleaseAll, logging.ReleaseUp);
         parts = Crane("Logging", loggingTruck.transform, "logging_crane_hand");
         (logging.rotTransform, logging.unit1, logging.unit2, logging.unit3, logging.unit4_top, logging.unit4_bottom) = (parts[0], parts[1], parts[2], parts[3], parts[4], parts[5]);
         loggingTruck.Add<LoggingTruckModification>();
