@@ -222,7 +222,6 @@ namespace UnityEngine
             Time.deltaTime = dt * Time.timeScale;
             now += Time.deltaTime;
             Time.time = (float)now;
-            RunStarts();
             fixedAccumulator += Time.deltaTime;
             while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6)
             {
