@@ -63,6 +63,8 @@ public class Timer : MonoBehaviour
         // Only the minutes and seconds parts are shown, e.g. 90 shows "01:30". An hour or more
         // wraps.
         timerText.text = string.Format("{0:D2}:{1:D2}", t.Minutes, t.Seconds);
+        // An earlier countdown still in its wait after StopTimer ends here, so only one counts down.
+        StopAllCoroutines();
         StartCoroutine(CountDown());
     }
 
@@ -83,7 +85,7 @@ public class Timer : MonoBehaviour
             }
         }
 
-        if (residualTime <= 0)
+        if (residualTime <= 0 && timerActive)
         {
             TimeRunOut();
         }

@@ -17,6 +17,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) => Engine.coroutines.Remove(routine);
         public void StopCoroutine(IEnumerator routine) => Engine.coroutines.RemoveAll(c => c.routine == routine);
+        public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
 
         /// <summary>Calls the method by name after that much scaled time.</summary>
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));

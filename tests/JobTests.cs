@@ -178,9 +178,20 @@ public class JobTests
         Play.Do("wait 4", "hit TowTruck Terrain 20");
         Assert.InRange(timer.residualTime, 55, 56);
 
+        timer.residualTime = 1;
         Play.Do("enter RaceFinish");
         Assert.False(timer.timerActive);
         Assert.True(Play.Active("TaskCompletionMenu"));
+        // Finished in the last second: the stopped countdown does not run out after it.
+        Play.Do("click Continue", "wait 1.1");
+        Assert.False(Play.Active("LoseFreeRideTask"));
+
+        // Started again within a second of a stop, one countdown runs.
+        timer.StartTimer(90);
+        timer.StopTimer();
+        timer.StartTimer(90);
+        Play.Do("wait 2.05");
+        Assert.Equal(88f, timer.residualTime);
     }
 
     [Fact]
