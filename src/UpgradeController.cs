@@ -101,7 +101,7 @@ public class UpgradeController : MonoBehaviour
 
     public void UpgradeEngine()
     {
-        if (plCar.engineUpgrade <= PlayerData.EngineUpgrade.Count && PlayerData.EngineUpgrade[plCar.engineUpgrade] <= PlayerData.Gold)
+        if (plCar.engineUpgrade < PlayerData.EngineUpgrade.Count && PlayerData.EngineUpgrade[plCar.engineUpgrade] <= PlayerData.Gold)
         {
             // Gold is deducted before the level rises, and the result is saved after the refresh.
             PlayerData.Gold -= PlayerData.EngineUpgrade[plCar.engineUpgrade];
@@ -113,7 +113,7 @@ public class UpgradeController : MonoBehaviour
 
     public void UpgradeBreaks()
     {
-        if (plCar.brakeUpgrade <= PlayerData.BreaksUpgrade.Count && PlayerData.BreaksUpgrade[plCar.brakeUpgrade] <= PlayerData.Gold)
+        if (plCar.brakeUpgrade < PlayerData.BreaksUpgrade.Count && PlayerData.BreaksUpgrade[plCar.brakeUpgrade] <= PlayerData.Gold)
         {
             PlayerData.Gold -= PlayerData.BreaksUpgrade[plCar.brakeUpgrade];
             plCar.brakeUpgrade++;
@@ -124,7 +124,7 @@ public class UpgradeController : MonoBehaviour
 
     public void UpgradeSteering()
     {
-        if (plCar.steerUpgrade <= PlayerData.SteerUpgrade.Count && PlayerData.SteerUpgrade[plCar.steerUpgrade] <= PlayerData.Gold)
+        if (plCar.steerUpgrade < PlayerData.SteerUpgrade.Count && PlayerData.SteerUpgrade[plCar.steerUpgrade] <= PlayerData.Gold)
         {
             PlayerData.Gold -= PlayerData.SteerUpgrade[plCar.steerUpgrade];
             plCar.steerUpgrade++;

@@ -37,6 +37,10 @@ public class RuleTests
         Play.Do("click UpgradeBrakes");
         Assert.Equal(("LEVEL 11", "1000"), (Play.Text("BrakeLevel"), Play.Text("GarageGold")));
         Assert.False(Play.Get<Button>("UpgradeBrakes").interactable);
+        // Past the top level nothing is bought, even with the gold for it.
+        PlayerData.Gold = 10000;
+        Play.Get<UpgradeController>("Garage").UpgradeBreaks();
+        Assert.Equal(("LEVEL 11", 10000), (Play.Text("BrakeLevel"), PlayerData.Gold));
     }
 
     [Fact]
