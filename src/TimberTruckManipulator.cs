@@ -176,8 +176,10 @@ public class TimberTruckManipulator : MonoBehaviour
             rotAngle = Mathf.Lerp(rotTransform.transform.localEulerAngles.y, rotTransform.transform.localEulerAngles.y - 20, Time.deltaTime);
         }
 
-        // Limits turning to 120 degrees either side of the angle cached in CheckDefaults.
-        rotAngle = ClampAngle(rotAngle, rotTransformY - 120, rotTransformY + 120);
+        // Limits turning to 120 degrees either side of the angle cached in CheckDefaults; with no
+        // input there is nothing to limit.
+        if (rotAngle != 0)
+            rotAngle = rotTransformY + ClampAngle(rotAngle - rotTransformY, -120, 120);
 
         if (rotAngle != 0)
         {

@@ -240,6 +240,12 @@ public class RuleTests
         Assert.Equal(240f, turntable.localEulerAngles.y, 1);
         // The crane GUI is not shown, so the turning made no hydraulic sound.
         Assert.DoesNotContain("hydraulic", Engine.soundsStarted);
+
+        // Released there, the limits are measured from 240: idle stays, input turns it on from there.
+        Play.Do("click TimberToCrane", "click TimberReleaseAll", "wait 0.5");
+        Assert.Equal(240f, turntable.localEulerAngles.y, 1);
+        Play.Do("stick RotationStickHor2 -1", "wait 1");
+        Assert.Equal(220f, turntable.localEulerAngles.y, 0);
     }
 
     [Fact]
