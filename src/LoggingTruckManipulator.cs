@@ -80,10 +80,10 @@ public class LoggingTruckManipulator : MonoBehaviour {
 
 	IEnumerator ReleaseSmooth(Transform unit) {
 		float rotY = 0;
-		while(Mathf. Abs(0 - unit.localEulerAngles.y) > 1) {
+		while(Mathf. Abs(Mathf.DeltaAngle(unit.localEulerAngles.y, 0)) > 1) {
 			yield return new WaitForSeconds (0.02f);
-			rotY = Mathf.Lerp (rotTransform.transform.localEulerAngles.y, 0, Time.deltaTime);
-			unit.transform.localRotation = Quaternion.Euler(0, rotY, 0);
+			rotY = Mathf.LerpAngle (unit.transform.localEulerAngles.y, 0, Time.deltaTime);
+			unit.transform.localRotation = Quaternion.Euler(unit.transform.localEulerAngles.x, rotY, unit.transform.localEulerAngles.z);
 		}
 	}
 

@@ -92,13 +92,12 @@ public class TimberTruckManipulator : MonoBehaviour
     IEnumerator ReleaseSmooth(Transform unit)
     {
         var rotY = 0f;
-        while (Mathf.Abs(0 - unit.localEulerAngles.y) > 1f)
+        while (Mathf.Abs(Mathf.DeltaAngle(unit.localEulerAngles.y, 0)) > 1f)
         {
             yield return new WaitForSeconds(0.02f);
-            // The lerp reads the turntable's angle for every unit, not the unit's own, and it
-            // writes only Y, so any X or Z rotation on the unit is dropped.
-            rotY = Mathf.Lerp(rotTransform.transform.localEulerAngles.y, 0, Time.deltaTime);
-            unit.transform.localRotation = Quaternion.Euler(0, rotY, 0);
+            // Each unit eases its own Y the short way round to zero and keeps its X and Z.
+            rotY = Mathf.LerpAngle(unit.transform.localEulerAngles.y, 0, Time.deltaTime);
+            unit.transform.localRotation = Quaternion.Euler(unit.transform.localEulerAngles.x, rotY, unit.transform.localEulerAngles.z);
         }
     }
 

@@ -261,6 +261,21 @@ public class RuleTests
     }
 
     [Fact]
+    public void CraneSmoothReleaseTurnsEachJointBackTheShortWayAndKeepsItsTilt()
+    {
+        Play.Missions(0);
+        var turntable = Play.Find("TimberTurntable").transform;
+        var boom = Play.Find("TimberBoomUnit").transform;
+        turntable.localEulerAngles = new Vector3(0, 350, 0);
+        boom.localEulerAngles = new Vector3(30, 10, 0);
+        Play.Get<TimberTruckManipulator>("TimberTruck").ReleaseSmoothAll();
+        Play.Do("wait 6");
+        Assert.InRange(Mathf.DeltaAngle(turntable.localEulerAngles.y, 0), -1, 1);
+        Assert.InRange(Mathf.DeltaAngle(boom.localEulerAngles.y, 0), -1, 1);
+        Assert.Equal(30f, boom.localEulerAngles.x, 2);
+    }
+
+    [Fact]
     public void LoggingCraneTurnsOnAnyStickInputWithItsOwnSound()
     {
         Play.Missions(3);
