@@ -87,11 +87,11 @@ public class TaskGiver : MonoBehaviour {
 
 	IEnumerator SetBlockOff()
     {
-		// Cooldown of 300 seconds before the giver can offer a task again; it may then draw a new
-		// random task.
+		// Cooldown of 300 seconds before the giver can offer a task again; Start may then draw a new
+		// random task, and caches its props for ResetTask.
 		yield return new WaitForSeconds(300);
 		BlockMission = false;
-		GetRandomMissionIfNeeded();
+		Start();
 		activeMarker.SetActive(true);
 	}
 }

@@ -152,6 +152,20 @@ public class RuleTests
     }
 
     [Fact]
+    public void GiverThatDrawsANewTaskPutsBackThatTasksProps()
+    {
+        Play.FreeRide();
+        var giver = Play.Get<TaskGiver>("GiverRace");
+        giver.chooseRandomly = true;
+        giver.randomMissionContainer = new[] { Play.Get<TaskGiver>("GiverEvacuation").task };
+        var broken = Play.Find("LoggingTruckBroken").transform;
+        var start = broken.position;
+        Play.Do("enter GiverRace", "click Accept", "enter RaceFinish", "click Continue", "wait 301");
+        Play.Do("enter GiverRace", "move LoggingTruckBroken 50 0 50", "click Dismiss", "wait 0.1");
+        Assert.Equal(start, broken.position);
+    }
+
+    [Fact]
     public void HitsUnderSevenCostNothingAndThePenaltyStopsAtZero()
     {
         Play.FreeRide();
