@@ -258,7 +258,7 @@ public class RuleTests
         // Released there, the limits are measured from 240: idle stays, input turns it on from there.
         Play.Do("click TimberToCrane", "click TimberReleaseAll", "wait 0.5");
         Assert.Equal(240f, turntable.localEulerAngles.y, 1);
-        Play.Do("stick RotationStickHor2 -1", "wait 1");
+        Play.Do("stick RotationStickHor2 -1", "wait 1", "stick RotationStickHor2 0");
         Assert.Equal(220f, turntable.localEulerAngles.y, 0);
     }
 
