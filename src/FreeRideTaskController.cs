@@ -229,7 +229,7 @@ public class FreeRideTaskController : MonoBehaviour {
                     // cleared.
                     if (CurrentTask != null && taskController.CurrentCarsEvacuated >= CurrentTask.quantityActionRequired)
                     {
-                        TaskCompleted?.Invoke();
+                        CompleteTask();
                     }
                 };
                 break;
@@ -237,7 +237,7 @@ public class FreeRideTaskController : MonoBehaviour {
                 taskController.ItemIncremented += (c) => {
                     if (CurrentTask != null && taskController.CurrentTreesChoped >= CurrentTask.quantityActionRequired)
                     {
-                        TaskCompleted?.Invoke(); 
+                        CompleteTask();
                     }
                 };
                 break;
@@ -245,7 +245,7 @@ public class FreeRideTaskController : MonoBehaviour {
                 taskController.ItemIncremented += (c) => {
                     if (CurrentTask != null && taskController.CurrentTreeDelivered >= CurrentTask.quantityActionRequired)
                     {
-                        TaskCompleted?.Invoke();
+                        CompleteTask();
                     }
                    
                 };
@@ -254,7 +254,7 @@ public class FreeRideTaskController : MonoBehaviour {
                 taskController.ItemIncremented += (c) => {
                     if (CurrentTask != null && taskController.CurrentLogInCar >= CurrentTask.quantityActionRequired)
                     {
-                        TaskCompleted?.Invoke();
+                        CompleteTask();
                     }
                     
                 };
