@@ -608,9 +608,9 @@ public class GameManager : MonoBehaviour
             diffLockOffButton.SetActive(false);
         }
         var bcc = instance.playerTransform.GetComponent<RCCCarControllerV2>();
-        // Unlocking sets automaticGear true whether or not low gear is still on.
+        // Unlocking gives the automatic gearbox back unless low gear is still on.
         if (diffLock) {
-            bcc.automaticGear = true;
+            bcc.automaticGear = !lowGear;
             bcc.diffLock = false;
             diffLock = false;
         }
