@@ -87,11 +87,9 @@ public class TaskGiver : MonoBehaviour {
 
 	IEnumerator SetBlockOff()
     {
-		// Cooldown of 300 seconds before the giver can offer a task again; Start may then draw a new
-		// random task, and caches its props for ResetTask.
+		// Cooldown of 300 seconds before the giver can offer a task again; Start then unblocks it,
+		// may draw a new random task, caches its props for ResetTask and shows the marker.
 		yield return new WaitForSeconds(300);
-		BlockMission = false;
 		Start();
-		activeMarker.SetActive(true);
 	}
 }
