@@ -16,8 +16,8 @@ public abstract class Modifications : MonoBehaviour
         // torque 400 at engine level 3 gains 60. The base values must still be unmodified when
         // Start runs.
         steerModification = (float)PlayerData.instance.playerCars[PlayerData.currentCar].steerUpgrade / 10;
-        engineModification = (float)rcc.engineTorque * (float)PlayerData.instance.playerCars[PlayerData.currentCar].engineUpgrade * 0.05f;
-        brakeModification = (float)rcc.brake * (float)PlayerData.instance.playerCars[PlayerData.currentCar].brakeUpgrade * 0.05f;
+        engineModification = rcc.engineTorque * PlayerData.instance.playerCars[PlayerData.currentCar].engineUpgrade * 0.05f;
+        brakeModification = rcc.brake * PlayerData.instance.playerCars[PlayerData.currentCar].brakeUpgrade * 0.05f;
         DoModification();
     }
 
