@@ -30,7 +30,7 @@ public class TowGear : MonoBehaviour
     void ChangeGear(float val)
     {
         int v = Mathf.RoundToInt(val);
-        if (Mathf.RoundToInt(v) == 0)
+        if (v == 0)
         {
             gearBoxScrollbar.value = 0;
             rcc.changingGear = false;
