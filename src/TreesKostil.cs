@@ -14,7 +14,7 @@ public class TreesKostil : MonoBehaviour
             GameObject parentObject = gameObject.transform.GetChild(i).gameObject;
 
             // A -90° X rotation turns the log prefab upright relative to its default pose.
-            GameObject logObj = Instantiate(log, parentObject.transform.position, Quaternion.Euler(-90f, 0f, 0f)) as GameObject;
+            GameObject logObj = Instantiate(log, parentObject.transform.position, Quaternion.Euler(-90f, 0f, 0f));
             logObj.transform.SetParent(parentObject.transform);
         }
     }
