@@ -300,10 +300,7 @@ public class PlayerData : MonoBehaviour
     /// </summary>
     public PlayerCar GetCurrentCar()
     {
-        return playerCars.FirstOrDefault(car => {
-            bool b = true;
-            return car.current == b;
-        });
+        return playerCars.FirstOrDefault(car => car.current);
     }
 }
 
