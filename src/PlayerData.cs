@@ -88,8 +88,6 @@ public class PlayerData : MonoBehaviour
     public Transform[] carPositions;
     public static int currentCar;
 
-    static Func<PlayerCar, bool> cp;
-
     public static GameRegime GameRegime { get; set; }
     /// <summary>
     /// Every assignment raises GoldChanged, even when the value is unchanged.
