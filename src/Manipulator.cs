@@ -252,8 +252,6 @@ public class Manipulator : MonoBehaviour
 		else
 			unit2CurRot = Mathf.Lerp(handUnit.transform.localEulerAngles.x, handUnit.transform.localEulerAngles.x - angle, Time.deltaTime * sensitivity);
 
-		float cllamed = ClampAngle(unit2def, unit2def - angle, unit2def + angle);
-
 		if (unit2CurRot != 0)
 		{
 			handUnit.localRotation = Quaternion.Euler(unit2CurRot, handUnit.localEulerAngles.y, handUnit.localEulerAngles.z);

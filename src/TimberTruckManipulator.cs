@@ -263,8 +263,7 @@ public class TimberTruckManipulator : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves unit2 up or down by a fraction of the given angle; the clamped rotAngle is computed
-    /// but not used.
+    /// Moves unit2 up or down by a fraction of the given angle.
     /// </summary>
     void RotateManipulator(float unit, int angle, float value)
     {
@@ -278,7 +277,6 @@ public class TimberTruckManipulator : MonoBehaviour
             targetRot = Mathf.Lerp(unit2.transform.localEulerAngles.x, unit2.transform.localEulerAngles.x - angle, Time.deltaTime * sensitivity);
         }
 
-        var rotAngle = ClampAngle(unit2def, unit2def - angle, unit2def + angle);
         if (targetRot != 0)
         {
             unit2.localRotation = Quaternion.Euler(targetRot, unit2.localEulerAngles.y, unit2.localEulerAngles.z);
