@@ -129,7 +129,7 @@ public class LoggingTruckManipulator : MonoBehaviour {
 		}
 
 		if (rotAngle != 0) {
-			// Yaws unit3 and zeroes its local Z; lines 621-622 then restore the cached world Z.
+			// Yaws unit3 and zeroes its local Z; the checks below then restore the cached world Z.
 			unit3.transform.localRotation = Quaternion.Euler (unit3.transform.localEulerAngles.x, rotAngle, 0);
 			playSound = true;
 		}
