@@ -72,12 +72,12 @@ public class MonoPull : MonoBehaviour
 
 	PullNode Extend(string key)
 	{
-		GameObject a = Instantiate(aux[key]);
+		GameObject clone = Instantiate(aux[key]);
 		// Clones go under the same parent as the template so Init sees the same layout later.
-		a.transform.SetParent(aux[key].transform.parent);
+		clone.transform.SetParent(aux[key].transform.parent);
 		PullNode newNode = new PullNode
 		{
-			obj = a
+			obj = clone
 		};
 		hash[key].Add(newNode);
 		return newNode;
